@@ -1,0 +1,3 @@
+namespace DentedPixel {
+	public class LeanDummy{}
+}

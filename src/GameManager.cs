@@ -104,6 +104,7 @@ public class GameManager : MonoBehaviour
             manager.ID = lobbyPlayer.ID;
             manager.username = lobbyPlayer.Username;
             manager.ready = false;
+            manager.color = lobbyPlayer.Color;
 
             // Dictionary.Add throws if two lobby entries share an ID.
             players.Add(lobbyPlayer.ID, manager);

@@ -150,6 +150,7 @@ public abstract class LocalUnit : Unit
         // The scan radius is stats.fpt, independent of movesPerTurn; path cost decides what is
         // kept.
         int maxMoves = stats.fpt;
+        moveablePos.Clear();
 
         MapController map = GameManager.instance.map.GetComponent<MapController>();
         List<LocalUnit> units = GameManager.instance.GetAllInteractables<LocalUnit>();

@@ -49,7 +49,7 @@ public class Settler : LocalUnit
             // The server is told first, then the village is spawned locally and focused before the
             // settler is removed.
             ClientSend.SpawnVillage(GameManager.instance.ToVector2Int(transform.position));
-            GameManager.instance.player.focus = GameManager.instance.map.SpawnVillage(player, v, pos);
+            GameManager.instance.player.SetFocus(GameManager.instance.map.SpawnVillage(player, v, pos), 0.05f);
             Despawn();
 
         }

@@ -79,6 +79,7 @@ public class TileHandler : Interacable
     public void DespawnInfoSign()
     {
         Destroy(_InfoSign);
+        _InfoSign = null;
     }
 
     public void SpawnTileFrame()
@@ -92,6 +93,7 @@ public class TileHandler : Interacable
     public void DespawnTileFrame()
     {
         Destroy(TileFrame);
+        TileFrame = null;
     }
 
     public void BuyTile()
@@ -266,13 +268,7 @@ public class TileHandler : Interacable
 
         }
 
-        // When the last modification is unresearched this returns false even if an earlier one was
-        // affordable.
-        if (researched)
-            return affordable;
-
-        else
-            return false;
+        return affordable;
     }
 
     void ShowMidificationOptions()

@@ -14,6 +14,8 @@ using TMPro;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("tests")]
+
 namespace UnityEngine
 {
     public static class Engine
@@ -53,7 +55,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Input.down.Clear();
-            if (Time.time >= waitUntil && commands.TryDequeue(out string command))
+            if (SceneManager.sceneCount > 0 && Time.time >= waitUntil && commands.TryDequeue(out string command))
                 Guard(() => Apply(command));
             var live = objects.Where(o => o && o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>())
                 .Where(m => m.awoken && m.enabled).ToList();
@@ -190,8 +192,13 @@ namespace UnityEngine
             // A button may also be named by its label, as a player reads it.
             GameObject target = arg == null ? null : GameObject.Find(arg) ?? objects.FirstOrDefault(o => o && o.activeInHierarchy
                 && o.GetComponent<Selectable>() != null && o.GetComponentInChildren<TMP_Text>()?.text == arg);
+            if (target == null && (word[0] == "type" || word[0] == "pick"))
+                word[0] = "missing";
             switch (word[0])
             {
+                case "missing":
+                    Console.WriteLine("No active object named " + arg);
+                    break;
                 case "click":
                     var selectable = target?.GetComponent<Selectable>();
                     if (selectable == null)

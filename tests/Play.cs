@@ -30,6 +30,7 @@ public sealed class Play : IDisposable
 
     public void Dispose()
     {
+        File.WriteAllText("/tmp/play" + port + ".log", output.ToString());
         Engine.Reset();
         peers.ForEach(p => p.Dispose());
         server?.Stop();
@@ -60,17 +61,25 @@ public sealed class Play : IDisposable
         }
     }
 
-    public Peer Peer(string name, int[,,] map = null)
+    void Serve()
     {
         if (server == null)
             (server = new GameServer.Server(port)).Start();
+    }
+
+    public Peer Peer(string name, int[,,] map = null)
+    {
+        Serve();
         var peer = new Peer(port, name, map);
         peers.Add(peer);
         return peer;
     }
 
-    public void Join(string name) =>
+    public void Join(string name)
+    {
+        Serve();
         Do("click JoinGameBtn", $"type IpInputField 127.0.0.1:{port}", "type UsernameInputField " + name, "click ConnectBtn");
+    }
 
     // A match on the fixed map: the peer is player 1 and sends the map, the game joins as player 2.
     public Peer Match()
@@ -94,7 +103,7 @@ public sealed class Play : IDisposable
         return map;
     }
 
-    public static T Local<T>() where T : Interacable => GameManager.instance.player.manager.Interactables.OfType<T>().FirstOrDefault(i => i);
+    public static T Local<T>() where T : Interacable => GameManager.instance.player?.manager.Interactables.OfType<T>().FirstOrDefault(i => i);
 
     public static string Text(string name) => GameObject.Find(name).GetComponentInChildren<TMP_Text>().text;
 

@@ -30,7 +30,6 @@ public sealed class Play : IDisposable
 
     public void Dispose()
     {
-        File.WriteAllText("/tmp/play" + port + ".log", output.ToString());
         Engine.Reset();
         peers.ForEach(p => p.Dispose());
         server?.Stop();
@@ -90,6 +89,9 @@ public sealed class Play : IDisposable
         peer.Send(ClientPackets.playerReadyState, w => w.Write(true));
         Do("click ReadyButton");
         Until(() => GameManager.instance != null && Local<Settler>() != null);
+        peer.Next(ServerPackets.playerReadyState);
+        peer.Next(ServerPackets.spawnUnit);
+        peer.Next(ServerPackets.spawnUnit);
         Frames(5);
         return peer;
     }
@@ -104,6 +106,8 @@ public sealed class Play : IDisposable
     }
 
     public static T Local<T>() where T : Interacable => GameManager.instance.player?.manager.Interactables.OfType<T>().FirstOrDefault(i => i);
+
+    public static int[] Ints(BinaryReader r, int count) => Enumerable.Range(0, count).Select(i => r.ReadInt32()).ToArray();
 
     public static string Text(string name) => GameObject.Find(name).GetComponentInChildren<TMP_Text>().text;
 

@@ -1,11 +1,7 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 public class ServerTests
 {
-    static int[] Ints(BinaryReader r, int count) => Enumerable.Range(0, count).Select(i => r.ReadInt32()).ToArray();
-
     // Changes go to the other players only; spawn requests get the next key and go to all; when all are ready
     // the match starts, and in the match the next turn; a leaver is announced to the rest.
     [Fact]
@@ -25,13 +21,13 @@ public class ServerTests
         two.Next(ServerPackets.startGameScene);
         foreach (Peer peer in new[] { one, two })
         {
-            Assert.Equal(new[] { 1, 0, 1, 2, 3 }, Ints(peer.Next(ServerPackets.spawnUnit), 5));
-            Assert.Equal(new[] { 2, 0, 2, 5, 3 }, Ints(peer.Next(ServerPackets.spawnUnit), 5));
+            Assert.Equal(new[] { 1, 0, 1, 2, 3 }, Play.Ints(peer.Next(ServerPackets.spawnUnit), 5));
+            Assert.Equal(new[] { 2, 0, 2, 5, 3 }, Play.Ints(peer.Next(ServerPackets.spawnUnit), 5));
         }
 
         two.Send(ClientPackets.spawnUnit, w => { w.Write(1); w.Write(4); w.Write(2); });
-        Assert.Equal(new[] { 2, 1, 3, 4, 2 }, Ints(one.Next(ServerPackets.spawnUnit), 5));
-        Assert.Equal(new[] { 2, 1, 3, 4, 2 }, Ints(two.Next(ServerPackets.spawnUnit), 5));
+        Assert.Equal(new[] { 2, 1, 3, 4, 2 }, Play.Ints(one.Next(ServerPackets.spawnUnit), 5));
+        Assert.Equal(new[] { 2, 1, 3, 4, 2 }, Play.Ints(two.Next(ServerPackets.spawnUnit), 5));
         one.Send(ClientPackets.playerReadyState, w => w.Write(true));
         two.Send(ClientPackets.playerReadyState, w => w.Write(true));
         two.Next(ServerPackets.nextTurn);

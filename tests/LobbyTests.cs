@@ -59,6 +59,7 @@ public class LobbyTests
         Assert.Equal("Turn 1", Play.Text("TurnInfo"));
         Assert.Equal(new[] { 1, 2 }, GameManager.instance.players.Keys.OrderBy(k => k));
         Assert.True(GameManager.instance.players[1].isLocal);
+        Assert.Equal(Lobby.players[2].Color, GameManager.instance.players[2].color);
         Assert.Equal(new Vector3(5, 0, 5), Play.Local<Settler>().transform.position);
         Assert.Equal(1, GameManager.instance.unitPrefabs.IndexOf(GameManager.instance.GetUnitPrefab("Warrior")));
         Assert.Equal(1, GameManager.instance.unitPrefabs[1].stats.typeId);

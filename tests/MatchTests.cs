@@ -33,7 +33,7 @@ public class MatchTests
     }
 
     [Fact]
-    public void FogOpensAroundOwnUnitsAndHidesOthers()
+    public void FogOpensAroundOwnUnitsAndHidesOthersUnits()
     {
         using var play = new Play();
         Peer bob = play.Match();
@@ -44,6 +44,10 @@ public class MatchTests
         bob.Send(ClientPackets.unitMovement, w => { w.Write(1); w.Write(4); w.Write(2); });
         Play.Until(() => other.model.activeSelf);
         Assert.Equal(new Vector3(4, 0, 2), other.transform.position);
+        // The other player's despawned unit and switched tile follow here too.
+        bob.Send(ClientPackets.despawnUnit, w => w.Write(1));
+        bob.Send(ClientPackets.switchTile, w => { w.Write(2); w.Write(1); w.Write(0); w.Write(3); });
+        Play.Until(() => other == null && Tile(2, 1).tileInfo.name == "Mountain");
     }
 
     [Fact]
@@ -117,17 +121,16 @@ public class MatchTests
         Assert.Equal(4, village.productionCoins);
         Assert.Equal(new[] { 2, 0 }, Play.Ints(bob.Next(ServerPackets.spawnUnit), 2));
         Play.Until(() => Play.Local<Settler>() != null);
-        Play.Frames(5);
-        play.Do("mouse 5 4");
-        Play.Frames(20);
-        play.Do("key Mouse1", "mouse 5 3", "click BuildBtn", "click Settler");
+        village.BuyUnit(GameManager.instance.unitPrefabs[0]);
         Play.Until(() => Player.manager.Interactables.OfType<Settler>().Count() == 2);
         Play.Frames(5);
-        // A unit's reachable tiles leave out the tile another own unit stands on.
-        Settler[] settlers = Player.manager.Interactables.OfType<Settler>().ToArray();
-        Assert.Equal(new Vector3(5, 0, 4), settlers[0].transform.position);
-        Assert.DoesNotContain(new Vector2Int(5, 4), settlers[1].GetMoveablePos());
-        Assert.Contains(new Vector2Int(6, 4), settlers[1].GetMoveablePos());
+        // The other unit's reachable tiles lose the tile that this one moves onto.
+        play.Do("mouse 5 4");
+        Play.Frames(20);
+        Settler other = Player.manager.Interactables.OfType<Settler>().First(s => s.transform.position != new Vector3(5, 0, 4));
+        Assert.Equal(1, village.productionCoins);
+        Assert.DoesNotContain(new Vector2Int(5, 4), other.GetMoveablePos());
+        Assert.Contains(new Vector2Int(6, 4), other.GetMoveablePos());
     }
 
     [Fact]

@@ -263,7 +263,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, Return, Space, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { Mouse0, Mouse1 }
 
     public static class Input
     {
@@ -278,7 +278,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }
 

@@ -218,7 +218,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -232,8 +231,6 @@ namespace UnityEngine
             Engine.Step(c);
             return c;
         }
-
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
     }
 
     public class ScriptableObject : Object
@@ -267,7 +264,6 @@ namespace UnityEngine
             set { localEulerAngles = _parent is null ? value : value - _parent.eulerAngles; }
         }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {

@@ -46,8 +46,8 @@ public class Settler : LocalUnit
         // stays.
         if (v != null)
         {
-            // The server is told first, then the village is spawned locally and focused before the
-            // settler is removed.
+            // The server is told first, then the village is spawned locally, to be focused once it
+            // has started, and the settler is removed.
             ClientSend.SpawnVillage(GameManager.instance.ToVector2Int(transform.position));
             GameManager.instance.player.SetFocus(GameManager.instance.map.SpawnVillage(player, v, pos), 0.05f);
             Despawn();

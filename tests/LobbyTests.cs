@@ -10,9 +10,7 @@ public class LobbyTests
     public void JoiningListsEveryPlayerAndALeaverDisappears()
     {
         using var play = new Play();
-        Peer bob = play.Peer("bob");
-        play.Join("alice");
-        Play.Until(() => Lobby != null && Lobby.players.Count == 2);
+        Peer bob = play.Lobby();
         Assert.Equal(2, Client.instance.myId);
         Assert.Equal("bob", Lobby.players[1].Username);
         Assert.Equal("Multiplayer Lobby", Play.Text("Title"));
@@ -26,9 +24,7 @@ public class LobbyTests
     public void ColourAndReadyReachTheOtherPlayer()
     {
         using var play = new Play();
-        Peer bob = play.Peer("bob");
-        play.Join("alice");
-        Play.Until(() => Lobby != null && Lobby.players.Count == 2);
+        Peer bob = play.Lobby();
         play.Do("click NewColorBtn", "click ReadyButton");
         var colour = bob.Next(ServerPackets.playerNewColor);
         Assert.Equal(2, colour.ReadInt32());

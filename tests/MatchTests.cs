@@ -24,8 +24,7 @@ public class MatchTests
         Assert.Null(paths.FindPath(new Vector2Int(5, 3), new Vector2Int(4, 3)));
         play.Do("mouse 4 3");
         Assert.Same(Tile(4, 3), Player.focus);
-        play.Do("mouse 5 3", "mouse 6 3");
-        Play.Frames(20);
+        play.MoveOntoForest();
         Assert.Equal(new Vector3(6, 0, 3), settler.transform.position);
         Assert.Equal(1, settler.moves);
         Assert.Equal(4, Play.Count("TileFrame(Clone)"));
@@ -56,8 +55,7 @@ public class MatchTests
         using var play = new Play();
         Peer bob = play.Match();
         Settler settler = Play.Local<Settler>();
-        play.Do("mouse 5 3", "mouse 6 3");
-        Play.Frames(20);
+        play.MoveOntoForest();
         play.Do("click Settle");
         Assert.Equal("This action will remove Forest from this tile", Play.Text("PermissionText"));
         play.Do("click NoBtn");
@@ -182,8 +180,7 @@ public class MatchTests
         using var play = new Play();
         Peer bob = play.Match();
         Settler settler = Play.Local<Settler>();
-        play.Do("mouse 5 3", "mouse 6 3");
-        Play.Frames(20);
+        play.MoveOntoForest();
         Image button = GameObject.Find("EndTurnBtn").GetComponent<Image>();
         play.Do("click EndTurnBtn");
         Assert.Equal(ServerLobbyManager.instance.ReadyColor, button.color);

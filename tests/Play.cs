@@ -80,12 +80,19 @@ public sealed class Play : IDisposable
         Do("click JoinGameBtn", $"type IpInputField 127.0.0.1:{port}", "type UsernameInputField " + name, "click ConnectBtn");
     }
 
-    // A match on the fixed map: the peer is player 1 and sends the map, the game joins as player 2.
-    public Peer Match()
+    // The peer joins the lobby first, as player 1, then the game as player 2.
+    public Peer Lobby(int[,,] map = null)
     {
-        Peer peer = Peer("bob", FixedMap());
+        Peer peer = Peer("bob", map);
         Join("alice");
         Until(() => ServerLobbyManager.instance != null && ServerLobbyManager.instance.players.Count == 2);
+        return peer;
+    }
+
+    // A match on the fixed map, which the peer sends as player 1.
+    public Peer Match()
+    {
+        Peer peer = Lobby(FixedMap());
         peer.Send(ClientPackets.playerReadyState, w => w.Write(true));
         Do("click ReadyButton");
         Until(() => GameManager.instance != null && Local<Settler>() != null);
@@ -112,6 +119,13 @@ public sealed class Play : IDisposable
     public static string Text(string name) => GameObject.Find(name).GetComponentInChildren<TMP_Text>().text;
 
     public static int Count(string name) => Engine.objects.Count(o => o && o.activeInHierarchy && o.name == name);
+
+    // Moves the game's settler one step onto the forest, as in the map above.
+    public void MoveOntoForest()
+    {
+        Do("mouse 5 3", "mouse 6 3");
+        Frames(20);
+    }
 
     // Settles the game's settler where it stands and lets the village start.
     public VillageController Settle()

@@ -56,7 +56,7 @@ public abstract class Interacable : MonoBehaviour
     }
 
 
-    private void OnDestroy()
+    protected virtual void OnDestroy()
     {
         // Unsubscribes so a destroyed object is not called on the next turn.
         GameManager.instance.OnStartTurn -= StartTurn;

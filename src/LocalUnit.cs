@@ -37,8 +37,9 @@ public abstract class LocalUnit : Unit
         UpdateMoveablePos();
         OpenClouds();
     }
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         GameManager.instance.map.DeleteHighlights();
         player.RemoveInteractable(this);
     }

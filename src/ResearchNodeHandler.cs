@@ -14,7 +14,7 @@ public class ResearchNodeHandler : MonoBehaviour
     TextMeshProUGUI label;
     Button button;
     ColorBlock researchedColors;
-    [SerializeField] private Color researchedColor = new Color(68, 198, 176);
+    [SerializeField] private Color researchedColor = new Color(68 / 255f, 198 / 255f, 176 / 255f);
     private List<GameObject> arrows = new List<GameObject>();
 
     VillageController village;
@@ -72,7 +72,7 @@ public class ResearchNodeHandler : MonoBehaviour
 
 
         button.interactable = false;
-        // Subscribed here and removed nowhere in this class.
+        // Subscribed here and removed in OnDestroy.
         GameManager.instance.OnResearch += OnNewResearch;
     }
 
@@ -155,5 +155,6 @@ public class ResearchNodeHandler : MonoBehaviour
     {
         for(int i = 0; i<arrows.Count; i++)
             Destroy(arrows[i]);
+        GameManager.instance.OnResearch -= OnNewResearch;
     }
 }

@@ -22,7 +22,6 @@ public class SteamScript : MonoBehaviour
         if (pCallback.m_bActive != 0)
         {
             Debug.Log("Steam Overlay has been activated");
-            throw new Exception("Test");
 		}
         else
         {
@@ -43,7 +42,7 @@ public class SteamScript : MonoBehaviour
 	}
     public bool ExpectingClient(CSteamID clientId)
     {
-        return true;
+        return SteamFriends.HasFriend(clientId, EFriendFlags.k_EFriendFlagImmediate);
     }
 
     // Start is called before the first frame update

@@ -59,8 +59,9 @@ public class TileHandler : Interacable
 
         transform.tag = "Tile";
 
-        // Start is also rerun after each tile switch, so this subscription is added again each
-        // time.
+        // Start is also rerun after each tile switch, so the subscription is replaced rather than
+        // added again.
+        GameManager.instance.OnResearch -= UpdateUI;
         GameManager.instance.OnResearch += UpdateUI;
     }
 
@@ -201,6 +202,7 @@ public class TileHandler : Interacable
     public override void StartTurn()
     {
         // The owning village is looked up again every turn because village borders can change.
+        _village = null;
         foreach (var item in GameManager.instance.player.manager.Interactables)
         {
             if (item is VillageController)

@@ -98,8 +98,9 @@ public abstract class Unit : Interacable
         StartMoving();
         LeanTween.move(gameObject, targetPos, moveDuration).setEaseInOutQuad();
         // One hop per tile: each half hop lasts duration / 2 / distance; a distance of zero
-        // divides by zero.
-        LeanTween.moveY(gameObject, transform.position.y + 0.3f, (moveDuration / 2) / distance).setEaseInOutQuad().setLoopPingPong(distance);
+        // makes no hop.
+        if (distance > 0)
+            LeanTween.moveY(gameObject, transform.position.y + 0.3f, (moveDuration / 2) / distance).setEaseInOutQuad().setLoopPingPong(distance);
 
 
         // StopMoving snaps to the exact target after the tween time in case the tween has not

@@ -97,7 +97,10 @@ public class MatchTests
         Assert.Equal(9, village.tiles.Count);
         Assert.Equal(8, Play.Count("Border(Clone)"));
         Assert.Equal(new[] { "1 Citizen", "1 Production Coin", "1 Coin per Turn" }, village.General.Cast<Transform>().Select(t => t.GetComponent<TMPro.TMP_Text>().text));
+        // The settled settler is gone from the turn: nothing is framed when the new turn starts unfocused.
+        play.Do("key Mouse1");
         play.NextTurn(bob);
+        Assert.Equal(0, Play.Count("TileFrame(Clone)"));
         // Income 1, then a coin from each of the six grass tiles and the forest; the mountain gives none.
         Assert.Equal(9, village.productionCoins);
         Assert.Equal("9 Production Coins", village.General.GetChild(1).GetComponent<TMPro.TMP_Text>().text);

@@ -43,6 +43,8 @@ namespace Steamworks
 
         public static CSteamID GetFriendByIndex(int i, EFriendFlags flags) =>
             new CSteamID { m_SteamID = SteamManager.Initialized && i == 0 ? Self : 0 };
+
+        public static bool HasFriend(CSteamID id, EFriendFlags flags) => SteamManager.Initialized && id.m_SteamID == Self;
     }
 
     public static class SteamNetworking

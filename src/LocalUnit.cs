@@ -160,7 +160,7 @@ public abstract class LocalUnit : Unit
         {
             for (int y = -maxMoves; y <= maxMoves; y++)
             {
-                if ((x == 0 && y == 0)) continue;
+                if (x == 0 && y == 0) continue;
                 int targetX = (int)(transform.localPosition.x + x);
                 int targetY = (int)(transform.localPosition.z + y);
 

@@ -65,7 +65,7 @@ public class Settler : LocalUnit
     {
         if (MovesLeft(1))
         {
-            if (button.gameObject.name.Equals(("Settle")))
+            if (button.gameObject.name.Equals("Settle"))
             {
                 Tile tile = GameManager.instance.map.GetTileHandler(GameManager.instance.ToVector2Int(transform.position)).tileInfo;
                 // Settling on a resource tile asks for confirmation because the resource is lost.

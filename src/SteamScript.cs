@@ -1,7 +1,4 @@
 using Steamworks;
-using System;
-using System.Runtime;
-using TMPro;
 using UnityEngine;
 
 public class SteamScript : MonoBehaviour
@@ -56,7 +53,7 @@ public class SteamScript : MonoBehaviour
                 CSteamID clientId = SteamFriends.GetFriendByIndex(0, EFriendFlags.k_EFriendFlagImmediate);
                 Debug.Log(clientId.m_SteamID);
                 string message = "Hello!";
-                byte[] data = new byte[(message.Length) * sizeof(char)];
+                byte[] data = new byte[message.Length * sizeof(char)];
                 System.Buffer.BlockCopy(message.ToCharArray(), 0, data, 0, data.Length);
                 SteamNetworking.SendP2PPacket(clientId, data, (uint)data.Length, EP2PSend.k_EP2PSendReliable);
                 Debug.Log("send P2P Packet to " + name);
@@ -75,9 +72,9 @@ public class SteamScript : MonoBehaviour
             CSteamID clientId;
             if (SteamNetworking.ReadP2PPacket(data, packetSize, out bytesRead, out clientId))
             {
-                char[] data2 = new char[(bytesRead) / sizeof(char)];
-                System.Buffer.BlockCopy(data, 0, data2, 0, data2.Length * sizeof(char));
-                string message = new string(data2, 0, data2.Length);
+                char[] chars = new char[bytesRead / sizeof(char)];
+                System.Buffer.BlockCopy(data, 0, chars, 0, chars.Length * sizeof(char));
+                string message = new string(chars, 0, chars.Length);
                 Debug.Log("Received a message: " + message);
                 Application.Quit();
             }

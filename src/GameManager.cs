@@ -126,7 +126,7 @@ public class GameManager : MonoBehaviour
 
         if (player.isLocal)
         {
-            LocalUnit unit = Instantiate(unitPrefab, player.transform).GetComponent<LocalUnit>();
+            LocalUnit unit = Instantiate(unitPrefab, player.transform);
             unit.transform.position = ToVector3(pos);
             // Setting moves to movesPerTurn uses up the whole turn, so the unit cannot act until
             // moves are reset.
@@ -143,7 +143,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            NetworkUnit netUnit = Instantiate(networkUnit.gameObject, player.transform).GetComponent<NetworkUnit>();
+            NetworkUnit netUnit = Instantiate(networkUnit, player.transform).GetComponent<NetworkUnit>();
             netUnit.transform.position = ToVector3(pos);
             // The network unit borrows the prefab's model object so it can show the right unit
             // type.
@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
     public void SpawnUnit(int _playerId, int _unitId, int key, Vector2Int pos, bool spawnWithMoves = true)
     {
         PlayerManager player = players[_playerId];
-        LocalUnit unitPrefab = unitPrefabs[_unitId].GetComponent<LocalUnit>();
+        LocalUnit unitPrefab = unitPrefabs[_unitId];
         SpawnUnit(player, unitPrefab, key, pos, spawnWithMoves);
     }
     public void SpawnInteractable(PlayerManager player, Interacable interactablePrefab, TileHandler tile)
@@ -170,7 +170,7 @@ public class GameManager : MonoBehaviour
         // Half a tile is added so the object sits at the tile centre, e.g. a tile at (3, 7) gives
         // (3.5, 0, 7.5).
         Vector2 tilePos = instance.ToVector2Int(tile.transform.position) + Vector2.one * 0.5f;
-        Interacable go = Instantiate(interactablePrefab.gameObject, tile.transform).GetComponent<Interacable>();
+        Interacable go = Instantiate(interactablePrefab, tile.transform);
         go.transform.position = new Vector3(tilePos.x, 0, tilePos.y);
         player.AddInteractable(go);
 
@@ -199,7 +199,6 @@ public class GameManager : MonoBehaviour
     public delegate void Research();
     public event Research OnResearch;
 
-    [HideInInspector]
     public void NextTurn()
     {
         currentTurn++;

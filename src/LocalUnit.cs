@@ -153,7 +153,7 @@ public abstract class LocalUnit : Unit
         int maxMoves = stats.fpt;
         moveablePos.Clear();
 
-        MapController map = GameManager.instance.map.GetComponent<MapController>();
+        MapController map = GameManager.instance.map;
         List<LocalUnit> units = GameManager.instance.GetAllInteractables<LocalUnit>();
 
         for (int x = -maxMoves; x <= maxMoves; x++)

@@ -47,8 +47,7 @@ public class SettingsManager : MonoBehaviour
     public void ApplyResolution()
     {
         string[] resolutionArray = ResolutionDropdown.captionText.text.Split('x');
-        int[] resolution = new int[] { int.Parse(resolutionArray[0]), int.Parse(resolutionArray[1]) };
-        Screen.SetResolution(resolution[0], resolution[1], FullscreenToggle.isOn);
+        Screen.SetResolution(int.Parse(resolutionArray[0]), int.Parse(resolutionArray[1]), FullscreenToggle.isOn);
     }
 
     public void Controls()

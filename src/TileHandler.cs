@@ -205,10 +205,8 @@ public class TileHandler : Interacable
         _village = null;
         foreach (var item in GameManager.instance.player.manager.Interactables)
         {
-            if (item is VillageController)
+            if (item is VillageController vil)
             {
-                VillageController vil = (VillageController)item;
-
                 if (vil.Contains(this))
                 {
                     _village = vil;

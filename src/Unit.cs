@@ -68,7 +68,7 @@ public abstract class Unit : Interacable
 
     void Rotate(Vector3 rotation)
     {
-        LeanTween.rotate(mesh.gameObject, rotation, 0.1f).setEaseInOutQuad();
+        LeanTween.rotate(mesh, rotation, 0.1f).setEaseInOutQuad();
     }
 
     public void MoveTo(Vector3 pos)

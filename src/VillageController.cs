@@ -136,25 +136,16 @@ public class VillageController : Interacable
 
         _tiles.Clear();
         Vector2Int pos = GameManager.instance.ToVector2Int(transform.position);
-        var tiles = GameManager.instance.map.tiles;
-        var width = tiles.GetUpperBound(0);
-        var height = tiles.GetUpperBound(1);
-        int i, j;
 
-        for (i = tiles.GetLowerBound(0); i <= width; i++)
+        foreach (var tileHandler in GameManager.instance.map.tiles)
         {
-            for (j = tiles.GetLowerBound(1); j <= height; j++)
+            var tilePos = GameManager.instance.ToVector2Int(tileHandler.transform.position);
+
+            // A square of half-width size around the village, e.g. size 1 covers 3 by 3 tiles
+            // including the centre.
+            if((tilePos.x <= pos.x + size && tilePos.x >= pos.x - size) && (tilePos.y <= pos.y + size && tilePos.y >= pos.y - size))
             {
-                var tileHandler = tiles[i, j];
-
-                var tilePos = GameManager.instance.ToVector2Int(tileHandler.transform.position);
-
-                // A square of half-width size around the village, e.g. size 1 covers 3 by 3 tiles
-                // including the centre.
-                if((tilePos.x <= pos.x + size && tilePos.x >= pos.x - size) && (tilePos.y <= pos.y + size && tilePos.y >= pos.y - size))
-                {
-                    _tiles.Add(tileHandler);
-                }
+                _tiles.Add(tileHandler);
             }
         }
     }

@@ -32,7 +32,7 @@ public class ResearchNodeHandler : MonoBehaviour
 
         for(int i = 0; i<previous.Count; i++)
         {
-            //Arrows koordinaseysyon
+            //Arrows coordination
 
             GameObject arrow = Instantiate(GetComponentInParent<ResearchMenu>().arrowPrefab, transform);
 
